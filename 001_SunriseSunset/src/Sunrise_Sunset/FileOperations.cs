@@ -1,0 +1,26 @@
+using SevenZipExtractor;
+using System.Net;
+
+namespace SunriseSunset
+{
+    public class FileOperations
+    {
+        public static async Task DownloadData(string currentYear, string latitude, string longitude, string timeZoneHour, string sign)
+        {
+            using (WebClient WebClient = new WebClient())
+            {
+                await WebClient.DownloadFileTaskAsync("https://api.sunrisesunset.io/download.php?file=" + currentYear + "&lat=" + latitude + "&lng=" + longitude + "&timezone=UTC" + timeZoneHour, "." + sign + ".7z");
+            }
+
+            using (ArchiveFile ArchiveFile = new ArchiveFile("." + sign + ".7z"))
+            {
+                ArchiveFile.Extract("results/");
+            }
+        }
+
+        public static bool CheckFileOnPath(string file)
+        {
+            return File.Exists(file);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace SunriseSunset;
+
+public class FileOperations
+{
+    public static async Task DownloadData(string currentYear, string latitude, string longitude, string timeZoneHour, string sign)
+    {
+        string filePath = "my_file.txt";
+        var content = new FormUrlEncodedContent(new[]
+        {
+            new KeyValuePair<string,string>("__EVENTTARGET", "ctl00$cphMainContainer$cmdDownload"),
+            new KeyValuePair<string,string>("ctl00$cphMainContainer$txtLatitudeData", latitude),
+            new KeyValuePair<string,string>("ctl00$cphMainContainer$txtLongitudeData", longitude),
+            new KeyValuePair<string,string>("ctl00$cphMainContainer$ddlTimeZone", timeZoneHour),
+            new KeyValuePair<string,string>("ctl00$cphMainContainer$hfTimeZonePositiveNegative", sign),
+            new KeyValuePair<string,string>("ctl00$cphMainContainer$ddlYear", currentYear)
+        });
+        HttpRequestMessage request = new HttpRequestMessage();
+        request.Method = HttpMethod.Post;
+        request.RequestUri = new Uri(@"https://sunrise-sunset.org/download-sunrise-sunset-times-us-cities");
+        request.Content = content;
+        request.Headers.Add("Origin", @"https://sunrise-sunset.org");
+        request.Headers.Add("Referer", @"https://sunrise-sunset.org/download-sunrise-sunset-times-us-cities");
+        using (var response = new HttpClient())
+        using (var stream = await response.SendAsync(request))
+        using (var fileStream = File.Create(filePath))
+        {
+            await stream.Content.CopyToAsync(fileStream);
+        }
+    }
+    public static bool CheckFileOnPath(string file) => File.Exists(file);
+
+}
