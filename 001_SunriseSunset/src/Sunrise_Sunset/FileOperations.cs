@@ -9,7 +9,7 @@ namespace SunriseSunset
         {
             using (WebClient WebClient = new WebClient())
             {
-                await WebClient.DownloadFileTaskAsync("https://api.sunrisesunset.io/download.php?file=" + currentYear + "&lat=" + latitude + "&lng=" + longitude + "&timezone=UTC" + timeZoneHour, "." + sign + ".7z");
+                await WebClient.DownloadFileTaskAsync((Environment.GetEnvironmentVariable("SUNRISE_BASE_URL") ?? "https://api.sunrisesunset.io") + "/download.php?file=" + currentYear + "&lat=" + latitude + "&lng=" + longitude + "&timezone=UTC" + timeZoneHour, "." + sign + ".7z");
             }
 
             using (ArchiveFile ArchiveFile = new ArchiveFile("." + sign + ".7z"))

@@ -150,9 +150,6 @@ namespace SunriseSunset
                 sunset.Clear();
                 daytime.Clear();
             }
-
-            // Clear columns before ending method
-            columns.Clear();
         }
     }
 }

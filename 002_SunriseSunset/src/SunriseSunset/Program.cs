@@ -25,9 +25,9 @@ class Program()
                 List<List<string>> columns = DataExtraction();
                 var con = ConnectSql();
                 con.Open();
-                currYear = GettingYear.ReturnYear();
                 using StreamReader lineReader = new StreamReader(file);
                 DataInsertion(columns, con, currYear, lineReader);
+                DisplayOutput.ShowOutput(columns);
             }
 
             var guardo = Console.ReadLine();
@@ -90,7 +90,7 @@ class Program()
             Console.WriteLine("Unsed_Attribute:"+config["Logging:LogLevel:Default"]);  
             Console.WriteLine("Unsed_Attribute:"+config["Logging:LogLevel:Microsoft.AspNetCore"]); 
             
-        string connetionString = @"Data Source=" + jsonData["server"] + ";Initial Catalog="+ jsonData["database"] +";User ID="+ jsonData["user_id"] +";password="+ jsonData["password"] +";Integrated Security=True;Trust Server Certificate=True;MultipleActiveResultSets=True;Application Name=EntityFramework;TrustServerCertificate=true";
+        string connetionString = @"Data Source=" + jsonData["server"] + ";Initial Catalog="+ jsonData["database"] +";User ID="+ jsonData["user_id"] +";password="+ jsonData["password"] +";Integrated Security=False;Trust Server Certificate=True;MultipleActiveResultSets=True;Application Name=EntityFramework;TrustServerCertificate=true";
         return new SqlConnection(connetionString);
     }
 

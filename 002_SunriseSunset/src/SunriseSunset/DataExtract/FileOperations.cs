@@ -10,6 +10,7 @@ public class FileOperations
     public static async Task DownloadData(string currentYear, string latitude, string longitude, string timeZoneHour, string sign)
     {
         string filePath = "my_file.txt";
+        string baseUrl = Environment.GetEnvironmentVariable("SUNRISE_BASE_URL") ?? "https://sunrise-sunset.org";
         var content = new FormUrlEncodedContent(new[]
         {
             new KeyValuePair<string,string>("__EVENTTARGET", "ctl00$cphMainContainer$cmdDownload"),
@@ -21,10 +22,10 @@ public class FileOperations
         });
         HttpRequestMessage request = new HttpRequestMessage();
         request.Method = HttpMethod.Post;
-        request.RequestUri = new Uri(@"https://sunrise-sunset.org/download-sunrise-sunset-times-us-cities");
+        request.RequestUri = new Uri(baseUrl + "/download-sunrise-sunset-times-us-cities");
         request.Content = content;
-        request.Headers.Add("Origin", @"https://sunrise-sunset.org");
-        request.Headers.Add("Referer", @"https://sunrise-sunset.org/download-sunrise-sunset-times-us-cities");
+        request.Headers.Add("Origin", baseUrl);
+        request.Headers.Add("Referer", baseUrl + "/download-sunrise-sunset-times-us-cities");
         using (var response = new HttpClient())
         using (var stream = await response.SendAsync(request))
         using (var fileStream = File.Create(filePath))

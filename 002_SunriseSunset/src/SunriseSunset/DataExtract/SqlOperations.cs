@@ -7,7 +7,7 @@ public class SqlOperations
 {
     public static bool CheckYear(string currYear, SqlConnection con)
     {
-        return false;
+        return ReturnDataCount(con, currYear) > 0;
     }
 
     public static void TruncateData(SqlConnection con, string currYear)

@@ -1,0 +1,4 @@
+CREATE TABLE record_log (recordName NVARCHAR(30))
+GO
+CREATE TABLE SUN_RISE_SET (year NVARCHAR(20), day NVARCHAR(20), sunrise NVARCHAR(20), sunset NVARCHAR(20), daytime NVARCHAR(20))
+GO
