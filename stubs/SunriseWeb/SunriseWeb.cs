@@ -52,6 +52,7 @@ public static class SunriseWeb
     private static IEnumerable<string> Days(int year, double latitude, double longitude, double zone, Func<DateTime, TimeSpan, TimeSpan, string> line)
     {
         const double Degree = Math.PI / 180;
+        DateTime epoch = new DateTime(2000, 1, 1, 12, 0, 0).AddHours(zone); // noon of 1 January 2000 UTC, in local time
         for (DateTime day = new(year, 1, 1); day.Year == year; day = day.AddDays(1))
         {
             double noon = (day - new DateTime(2000, 1, 1)).Days + 0.0008 - longitude / 360;
@@ -62,7 +63,6 @@ public static class SunriseWeb
             double declination = Math.Asin(Math.Sin(ecliptic * Degree) * Math.Sin(23.4397 * Degree));
             double cosHourAngle = (Math.Sin(-0.833 * Degree) - Math.Sin(latitude * Degree) * Math.Sin(declination)) / (Math.Cos(latitude * Degree) * Math.Cos(declination));
             double halfDay = Math.Acos(Math.Clamp(cosHourAngle, -1, 1)) / Degree / 360;
-            DateTime epoch = new DateTime(2000, 1, 1, 12, 0, 0).AddHours(zone);
             yield return line(day, epoch.AddDays(transit - halfDay) - day, epoch.AddDays(transit + halfDay) - day);
         }
     }
