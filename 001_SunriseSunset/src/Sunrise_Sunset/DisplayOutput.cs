@@ -8,9 +8,9 @@ namespace SunriseSunset
         public static void ShowOutput(List<List<string>> cols)
         {
             Console.WriteLine("Day\tSunrise\t\tSunset\tDaytime");
-            foreach(var col in cols)
+            for(int i = 0; i < cols[0].Count; i++)
             {
-                for(int i = 0; i < col.Count; i++)
+                foreach(var col in cols)
                 {
                     Console.Write(col[i] + "\t");
                 }

@@ -14,7 +14,7 @@ namespace SunriseSunset
 
             using (ArchiveFile ArchiveFile = new ArchiveFile("." + sign + ".7z"))
             {
-                ArchiveFile.Extract("results/");
+                ArchiveFile.Extract("results/" + latitude + "_" + longitude + "_UTC" + timeZoneHour + "/");
             }
         }
 

@@ -11,7 +11,7 @@ namespace SunriseSunset
             // Get latitude, longitude, timezone hours and minutes, and timezone sign from user
             (string latitude, string longitude, string timeZoneHour, string timeZoneMinutes, string sign) = new GetDataFromUser().ReturnYearFromUser();
 
-            string file = $"results/sun-and-moon/MONTH/{currentYear}-month.csv";
+            string file = $"results/{latitude}_{longitude}_UTC{timeZoneHour}/sun-and-moon/MONTH/{currentYear}-month.csv";
             // Check if the file exists
             if (FileOperations.CheckFileOnPath(file) != true)
             {

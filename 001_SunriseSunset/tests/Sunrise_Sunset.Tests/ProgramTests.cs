@@ -13,14 +13,19 @@ namespace SunriseSunset.Tests
                 Directory.Delete("results", true);
             }
 
-            for (int run = 0; run < 2; run++)
+            var outputs = new List<string>();
+            foreach (string place in new[] { "51.5\n-0.13\n+1", "40.7\n-74\n-5" })
             {
-                string output = Type("abc\n2024\n100\n51.5\n-0.13\n+1\n0\n", () => typeof(Program).Assembly.EntryPoint.Invoke(null, null));
+                string output = Type("abc\n2024\n100\n" + place + "\n0\n", () => typeof(Program).Assembly.EntryPoint.Invoke(null, null));
 
                 Assert.Contains("Invalid year", output);
                 Assert.Contains("Invalid value", output);
-                Assert.Contains("2024-02-29", output);
+                Assert.Contains("\n2024-02-29\t", output);
+                outputs.Add(output);
             }
+
+            // The second place gets its own table, not the first place's
+            Assert.NotEqual(outputs[0], outputs[1]);
 
             using SqlConnection con = Program.ConnectSql();
             Assert.Equal(366, SqlOperations.ReturnDataCount(con, "2024"));
@@ -51,10 +56,10 @@ namespace SunriseSunset.Tests
         {
             await FileOperations.DownloadData("2023", "51.5", "-0.13", "+0", "+");
 
-            string[] lines = File.ReadAllLines("results/sun-and-moon/MONTH/2023-month.csv");
+            string[] lines = File.ReadAllLines("results/51.5_-0.13_UTC+0/sun-and-moon/MONTH/2023-month.csv");
             Assert.Equal(9 + 365, lines.Length);
             Assert.StartsWith("2023-12-21  08:0", lines[9 + 354]);
-            Assert.True(FileOperations.CheckFileOnPath("results/sun-and-moon/MONTH/2023-month.csv"));
+            Assert.True(FileOperations.CheckFileOnPath("results/51.5_-0.13_UTC+0/sun-and-moon/MONTH/2023-month.csv"));
         }
 
         [Fact]
@@ -90,11 +95,11 @@ namespace SunriseSunset.Tests
         }
 
         [Fact]
-        public void ShowOutput_PrintsTheHeaderThenEachColumn()
+        public void ShowOutput_PrintsTheHeaderThenADayALine()
         {
             string output = Type("", () => DisplayOutput.ShowOutput(new List<List<string>> { new() { "2031-01-01", "2031-01-02" }, new() { "08:06:00", "08:05:00" } }));
 
-            Assert.Equal("Day\tSunrise\t\tSunset\tDaytime\n2031-01-01\t2031-01-02\t\n08:06:00\t08:05:00\t\n", output.Replace("\r", ""));
+            Assert.Equal("Day\tSunrise\t\tSunset\tDaytime\n2031-01-01\t08:06:00\t\n2031-01-02\t08:05:00\t\n", output.Replace("\r", ""));
         }
     }
 }

@@ -31,6 +31,7 @@ class Program()
             }
 
             var guardo = Console.ReadLine();
+            if (guardo == null) break;
         }
     }
     public static List<List<string>> DataExtraction()
@@ -54,7 +55,7 @@ class Program()
             if (splits.Length > 4 && Regex.IsMatch(splits[3], @"^\d{2}:\d{2}$"))
             {
                 matchFirst = Regex.Match(splits[2], pattern);
-                matchSecond = Regex.Match(splits[3], pattern);
+                matchSecond = Regex.Match(splits[3], @"^(\d{2}:\d{2})$");
                 matchThird = Regex.Match(splits[4], pattern);
             }
             else

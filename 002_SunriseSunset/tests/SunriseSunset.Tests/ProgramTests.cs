@@ -27,28 +27,17 @@ public class ProgramTests : StandInTests
     }
 
     [Fact]
-    public async Task DownloadThenStore_KeepsTheTypedYearOnceAndShowsIt()
+    public void Main_StoresTheTypedYearOnceShowsItOnEachEnterAndEndsWithTheInput()
     {
-        await FileOperations.DownloadData("2024", "51.5", "-0.13", "0", "1");
+        string output = Type("2024\n51.5 north\n0.13 west\n0\n\n", () => Assert.True(Program.Main().Wait(TimeSpan.FromMinutes(1))));
+
         string[] lines = File.ReadAllLines("my_file.txt");
         Assert.Equal(366, lines.Length);
         Assert.StartsWith("356*(Dec 21)*(08:0", lines[355]);
-
-        for (int enter = 0; enter < 2; enter++)
-        {
-            List<List<string>> columns = Program.DataExtraction();
-            using SqlConnection con = Open();
-            using StreamReader lineReader = new StreamReader("my_file.txt");
-            string output = Type("", () =>
-            {
-                Program.DataInsertion(columns, con, "2024", lineReader);
-                DisplayOutput.ShowOutput(columns);
-            });
-
-            Assert.Equal(enter == 0, output.Contains("All Data Inserted"));
-            Assert.Contains(" Feb 29 ", output);
-            Assert.Equal(366, SqlOperations.ReturnDataCount(con, "2024"));
-        }
+        Assert.Equal(1, output.Split("All Data Inserted").Length - 1);
+        Assert.Equal(2, output.Split(" Feb 29 ").Length - 1);
+        using SqlConnection con = Open();
+        Assert.Equal(366, SqlOperations.ReturnDataCount(con, "2024"));
     }
 
     [Fact]
@@ -67,13 +56,13 @@ public class ProgramTests : StandInTests
     [Fact]
     public void DataExtraction_ReadsDateSunriseAndSunsetFromParentheses()
     {
-        File.WriteAllText("my_file.txt", "1**(Jan 1)*(08:06)*(16:02)\n2*(Jan 2)*(08:05)***(16:03)\n");
+        File.WriteAllText("my_file.txt", "1**(Jan 1)*(08:06)*(16:02)\n2*(Jan 2)*(08:05)***(16:03)\n3*Fri*(Jan 3)*08:04*(16:04)\n");
 
         List<List<string>> columns = Program.DataExtraction();
 
-        Assert.Equal(new[] { "Jan 1", "Jan 2" }, columns[0]);
-        Assert.Equal(new[] { "08:06", "08:05" }, columns[1]);
-        Assert.Equal(new[] { "16:02", "16:03" }, columns[2]);
+        Assert.Equal(new[] { "Jan 1", "Jan 2", "Jan 3" }, columns[0]);
+        Assert.Equal(new[] { "08:06", "08:05", "08:04" }, columns[1]);
+        Assert.Equal(new[] { "16:02", "16:03", "16:04" }, columns[2]);
     }
 
     [Fact]
