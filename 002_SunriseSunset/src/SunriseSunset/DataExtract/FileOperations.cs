@@ -26,11 +26,11 @@ public class FileOperations
         request.Content = content;
         request.Headers.Add("Origin", baseUrl);
         request.Headers.Add("Referer", baseUrl + "/download-sunrise-sunset-times-us-cities");
-        using (var response = new HttpClient())
-        using (var stream = await response.SendAsync(request))
+        using (var client = new HttpClient())
+        using (var response = await client.SendAsync(request))
         using (var fileStream = File.Create(filePath))
         {
-            await stream.Content.CopyToAsync(fileStream);
+            await response.Content.CopyToAsync(fileStream);
         }
     }
     public static bool CheckFileOnPath(string file) => File.Exists(file);
