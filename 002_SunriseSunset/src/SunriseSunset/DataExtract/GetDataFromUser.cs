@@ -9,7 +9,7 @@ public class GetDataFromUser
         Console.WriteLine("please enter latitude between 0.0000 and 89.99.... with south or north");
         string latitude = Console.ReadLine()!;
         string latitudeUpper = latitude.ToUpper();
-        double pozLaat = 0.0;
+        double signedLatitude = 0.0;
         if (latitudeUpper.Contains("NORTH"))
         {
             if (latitudeUpper.Contains("N"))
@@ -17,13 +17,13 @@ public class GetDataFromUser
                 string strLatitude = latitudeUpper.Replace("NORTH", "");
                 strLatitude = strLatitude.Replace("N", "");
                 strLatitude = strLatitude.Replace(" ", "");
-                pozLaat = double.Parse(strLatitude);
+                signedLatitude = double.Parse(strLatitude);
             }
             else
             {
                 string strLatitude = latitudeUpper.Replace("NORTH", "");
                 strLatitude = strLatitude.Replace(" ", "");
-                pozLaat = double.Parse(strLatitude);
+                signedLatitude = double.Parse(strLatitude);
             }
         }
         else
@@ -33,20 +33,20 @@ public class GetDataFromUser
                 string strLatitude = latitudeUpper.Replace("SOUTH", "");
                 strLatitude = strLatitude.Replace("S", "");
                 strLatitude = strLatitude.Replace(" ", "");
-                pozLaat = 0 - double.Parse(strLatitude);
+                signedLatitude = 0 - double.Parse(strLatitude);
             }
             else
             {
                 string strLatitude = latitudeUpper.Replace("SOUTH", "");
                 strLatitude = strLatitude.Replace(" ", "");
-                pozLaat = 0 - double.Parse(strLatitude);
+                signedLatitude = 0 - double.Parse(strLatitude);
             }
         }
-        latitude = pozLaat.ToString();
+        latitude = signedLatitude.ToString();
         Console.WriteLine("please enter longitude between 0.0000 and 179.99.... with east or west");
         string longitude = Console.ReadLine()!;
         string longitudeUpper = longitude.ToUpper();
-        double pozLongi = 0.0;
+        double signedLongitude = 0.0;
         if (longitudeUpper.Contains("EAST"))
         {
             if (longitudeUpper.Contains("E"))
@@ -54,13 +54,13 @@ public class GetDataFromUser
                 string strLongitude = longitudeUpper.Replace("EAST", "");
                 strLongitude = strLongitude.Replace("E", "");
                 strLongitude = strLongitude.Replace(" ", "");
-                pozLongi = double.Parse(strLongitude);
+                signedLongitude = double.Parse(strLongitude);
             }
             else
             {
                 string strLongitude = longitudeUpper.Replace("EAST", "");
                 strLongitude = strLongitude.Replace(" ", "");
-                pozLongi = double.Parse(strLongitude);
+                signedLongitude = double.Parse(strLongitude);
             }
 
         }
@@ -71,21 +71,21 @@ public class GetDataFromUser
                 string strLongitude = longitudeUpper.Replace("WEST", "");
                 strLongitude = strLongitude.Replace("W", "");
                 strLongitude = strLongitude.Replace(" ", "");
-                pozLongi = 0 - double.Parse(strLongitude);
+                signedLongitude = 0 - double.Parse(strLongitude);
             }
             else
             {
                 string strLongitude = longitudeUpper.Replace("WEST", "");
                 strLongitude = strLongitude.Replace(" ", "");
-                pozLongi = 0 - double.Parse(strLongitude);
+                signedLongitude = 0 - double.Parse(strLongitude);
             }
         }
-        longitude = pozLongi.ToString();
+        longitude = signedLongitude.ToString();
         Console.WriteLine("please enter time zone hour between -12 and +12");
         string timeZoneHour = Console.ReadLine()!;
-        Int32 strTimeZoneHour = int.Parse(timeZoneHour);
+        Int32 intTimeZoneHour = int.Parse(timeZoneHour);
         string sign;
-        if (strTimeZoneHour >= 0)
+        if (intTimeZoneHour >= 0)
         {
             sign = "1";
         }
@@ -93,7 +93,7 @@ public class GetDataFromUser
         {
             sign = "0";
         }
-        timeZoneHour = Math.Abs(strTimeZoneHour).ToString();
+        timeZoneHour = Math.Abs(intTimeZoneHour).ToString();
         return (currentYear, latitude, longitude, timeZoneHour, sign);
     }
 }
