@@ -6,9 +6,9 @@ public class DisplayOutput
     {
         foreach (List<string> col in cols)
         {
-            foreach (var col1 in col)
+            foreach (var value in col)
             {
-                Console.Write(" " + col1 + " ");
+                Console.Write(" " + value + " ");
             }
             Console.WriteLine();
         }

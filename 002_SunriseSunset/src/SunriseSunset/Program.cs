@@ -30,8 +30,8 @@ class Program()
                 DisplayOutput.ShowOutput(columns);
             }
 
-            var guardo = Console.ReadLine();
-            if (guardo == null) break;
+            var input = Console.ReadLine();
+            if (input == null) break;
         }
     }
     public static List<List<string>> DataExtraction()
@@ -91,17 +91,17 @@ class Program()
             Console.WriteLine("Unsed_Attribute:"+config["Logging:LogLevel:Default"]);  
             Console.WriteLine("Unsed_Attribute:"+config["Logging:LogLevel:Microsoft.AspNetCore"]); 
             
-        string connetionString = @"Data Source=" + jsonData["server"] + ";Initial Catalog="+ jsonData["database"] +";User ID="+ jsonData["user_id"] +";password="+ jsonData["password"] +";Integrated Security=False;Trust Server Certificate=True;MultipleActiveResultSets=True;Application Name=EntityFramework;TrustServerCertificate=true";
-        return new SqlConnection(connetionString);
+        string connectionString = @"Data Source=" + jsonData["server"] + ";Initial Catalog="+ jsonData["database"] +";User ID="+ jsonData["user_id"] +";password="+ jsonData["password"] +";Integrated Security=False;Trust Server Certificate=True;MultipleActiveResultSets=True;Application Name=EntityFramework;TrustServerCertificate=true";
+        return new SqlConnection(connectionString);
     }
 
     public static void DataInsertion(List<List<string>> columns, SqlConnection con, string currYear, StreamReader lineReader)
     {
         int len = columns[0].Count;
-        string currentYear = GettingYear.ReturnYear();
+        string thisYear = GettingYear.ReturnYear();
         if (!SqlOperations.CheckYear(currYear, con))
         {
-            if (currYear == currentYear)
+            if (currYear == thisYear)
             {
                 SqlOperations.TruncateData(con, currYear);
             }
@@ -110,13 +110,13 @@ class Program()
                 DateTime date = DateTime.Parse(columns[0][i] + " " + currYear);
                 TimeSpan sunrise = TimeSpan.Parse(columns[1][i]);
                 TimeSpan sunset = TimeSpan.Parse(columns[2][i]);
-                using (var Dcommand = new SqlCommand("INSERT INTO pDarkness VALUES (@d,@sr,@ss)", con))
+                using (var insertCommand = new SqlCommand("INSERT INTO pDarkness VALUES (@d,@sr,@ss)", con))
                 {
                     {
-                        Dcommand.Parameters.Add("@d", SqlDbType.Date).Value = date;
-                        Dcommand.Parameters.Add("@sr", SqlDbType.Time).Value = sunrise;
-                        Dcommand.Parameters.Add("@ss", SqlDbType.Time).Value = sunset;
-                        Dcommand.ExecuteNonQuery(); // writes to database
+                        insertCommand.Parameters.Add("@d", SqlDbType.Date).Value = date;
+                        insertCommand.Parameters.Add("@sr", SqlDbType.Time).Value = sunrise;
+                        insertCommand.Parameters.Add("@ss", SqlDbType.Time).Value = sunset;
+                        insertCommand.ExecuteNonQuery(); // writes to database
                     }
                 }
             }

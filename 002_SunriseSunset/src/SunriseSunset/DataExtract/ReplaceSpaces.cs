@@ -6,13 +6,13 @@ public class ReplaceSpaces
     {
         while (true)
         {
-            string response = line.Replace("**", "*");
-            if(response == "*")
-                response = line;
-            if (line == response)
-                return response;
+            string replaced = line.Replace("**", "*");
+            if(replaced == "*")
+                replaced = line;
+            if (line == replaced)
+                return replaced;
             else
-                line = response;
+                line = replaced;
         }
     }
     public static string AddSpaces(string line) => line.Replace("*"," ");
