@@ -6,7 +6,7 @@ using Microsoft.Extensions.Configuration.Json;
 
 namespace SunriseSunset;
 
-class Program()
+class Program
 {
     public static async Task Main()
     {
