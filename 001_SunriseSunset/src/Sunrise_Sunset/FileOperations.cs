@@ -7,14 +7,14 @@ namespace SunriseSunset
     {
         public static async Task DownloadData(string currentYear, string latitude, string longitude, string timeZoneHour, string sign)
         {
-            using (WebClient WebClient = new WebClient())
+            using (WebClient webClient = new WebClient())
             {
-                await WebClient.DownloadFileTaskAsync((Environment.GetEnvironmentVariable("SUNRISE_BASE_URL") ?? "https://api.sunrisesunset.io") + "/download.php?file=" + currentYear + "&lat=" + latitude + "&lng=" + longitude + "&timezone=UTC" + timeZoneHour, "." + sign + ".7z");
+                await webClient.DownloadFileTaskAsync((Environment.GetEnvironmentVariable("SUNRISE_BASE_URL") ?? "https://api.sunrisesunset.io") + "/download.php?file=" + currentYear + "&lat=" + latitude + "&lng=" + longitude + "&timezone=UTC" + timeZoneHour, "." + sign + ".7z");
             }
 
-            using (ArchiveFile ArchiveFile = new ArchiveFile("." + sign + ".7z"))
+            using (ArchiveFile archiveFile = new ArchiveFile("." + sign + ".7z"))
             {
-                ArchiveFile.Extract("results/" + latitude + "_" + longitude + "_UTC" + timeZoneHour + "/");
+                archiveFile.Extract("results/" + latitude + "_" + longitude + "_UTC" + timeZoneHour + "/");
             }
         }
 
