@@ -59,8 +59,7 @@ namespace SunriseSunset
             while (cols.Count < 5)
             {
                 // Init the list that will be added to the main list
-                var row = new List<string>();
-                cols.Add(row);
+                cols.Add(new List<string>());
             }
 
             return cols;
@@ -132,15 +131,15 @@ namespace SunriseSunset
                 }
 
                 // Insert data into DB
-                using SqlCommand readCmd = new SqlCommand(insertQuery, con);
+                using SqlCommand insertCmd = new SqlCommand(insertQuery, con);
                 {
-                    readCmd.Parameters.AddRange(day.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
-                    readCmd.Parameters.AddRange(yr.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
-                    readCmd.Parameters.AddRange(sunrise.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
-                    readCmd.Parameters.AddRange(sunset.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
-                    readCmd.Parameters.AddRange(daytime.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
+                    insertCmd.Parameters.AddRange(day.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
+                    insertCmd.Parameters.AddRange(yr.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
+                    insertCmd.Parameters.AddRange(sunrise.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
+                    insertCmd.Parameters.AddRange(sunset.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
+                    insertCmd.Parameters.AddRange(daytime.Select(p => new SqlParameter(p.Key, p.Value)).ToArray());
 
-                    readCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
 
                 // Clear the Dictionaries before reusing
