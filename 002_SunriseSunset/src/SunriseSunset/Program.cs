@@ -30,8 +30,7 @@ class Program
                 DisplayOutput.ShowOutput(columns);
             }
 
-            var input = Console.ReadLine();
-            if (input == null) break;
+            if (Console.ReadLine() == null) break;
         }
     }
     public static List<List<string>> DataExtraction()
